@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System.Xml;
 using System.Xml.Serialization;
-using Utilities;
+using static DoubleBeerBlaster.Utilities;
 
 
 namespace DoubleBeerBlaster
@@ -144,7 +144,7 @@ namespace DoubleBeerBlaster
             CurrentTime = gameTime;
             CurrentRoundTime = (float)CurrentTime.TotalGameTime.TotalSeconds - RoundStartTime;
 
-            Utilities.Utilities.CheckButtons(0,ref mPadState);
+            Utilities.CheckButtons(0,ref mPadState);
 
             SoundManager.Get().Update(gameTime);
 
@@ -434,6 +434,9 @@ namespace DoubleBeerBlaster
                     }
                 }
             }
+            // the blocker bubbles, alternating light and dark beer
+            for (int i = 0; i < GameConfiguration.MaxBubbles; i++)
+                Components.Add(new BlockerBubble(this, i % 2 == 0 ? EBeerType.Light : EBeerType.Dark));
         }
 
         private DBBConfiguration GetConfiguration()
@@ -550,7 +553,7 @@ namespace DoubleBeerBlaster
                               (int)(radius * 2* m_fill),
                               (int)(radius * 2)),
                               (BeerType == EBeerType.Dark)?((DBBGame)Game).GameConfiguration.DarkBeerColor:((DBBGame)Game).GameConfiguration.LightBeerColor, 
-                              Utilities.Utilities.Vec2ToRadians(mDirection),
+                              Utilities.Vec2ToRadians(mDirection),
                               new Vector2(SpriteTexture.Width / 2f),
                               SpriteEffects.None, 
                               0);

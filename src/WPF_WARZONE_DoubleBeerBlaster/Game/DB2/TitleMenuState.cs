@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Utilities;
+using static DoubleBeerBlaster.Utilities;
 
 namespace DoubleBeerBlaster
 {
@@ -26,7 +26,7 @@ namespace DoubleBeerBlaster
             {
                 if (selectedItem.Action == "Play")
                 {
-                    game.CurrentGameState = new ReadyScreenState(game, mMenuManager, gameTime);
+                    game.CurrentGameState = new DifficultySelectionState(mMenuManager);
                 }
                 else if (selectedItem.Action == "Instructions")
                 {
