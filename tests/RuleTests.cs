@@ -53,15 +53,15 @@ namespace DoubleBeerBlaster.Tests
             Utilities.PadState state = new Utilities.PadState();
             state.Reset();
             Keyboard.SetState(new KeyboardState(Keys.Down));
-            bool[] steps = new bool[4];
+            bool[] steps = new bool[6];
             bool left, right, up;
 
             for (int i = 0; i < steps.Length; i++)
                 Utilities.CheckDirections(0, out left, out right, out up, out steps[i], ref state);
             Keyboard.SetState(new KeyboardState());
 
-            // the key and the pad's left stick each add the cursor speed while held
-            Assert.Equal(new[] { true, false, false, true }, steps);
+            // the arrow is pad one's left stick, which adds the cursor speed each frame while held
+            Assert.Equal(new[] { true, false, false, false, false, true }, steps);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the XNA Framework 3.1, written for Double Beer Blaster from the game's own calls (not Microsoft's code).
-// The keyboard state comes from the window's keys (or a test); pad one is a connected gamepad driven by the same keys:
+// The held keys come from the window (or a test); pad one is a connected gamepad driven by them:
 // arrows = left stick, I/J/K/L = right stick, Q/E = left/right trigger, Enter = Start, Backspace = Back.
+// Those keys are the pad's, so the keyboard state leaves them out; A, B, X, Y and Escape stay keyboard keys.
 using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Input
@@ -33,7 +34,7 @@ namespace Microsoft.Xna.Framework.Input
 
     public struct KeyboardState
     {
-        readonly Keys[] mPressed;
+        internal readonly Keys[] mPressed;
 
         public KeyboardState(params Keys[] keys)
         {
@@ -48,12 +49,13 @@ namespace Microsoft.Xna.Framework.Input
 
     public static class Keyboard
     {
-        static KeyboardState State;
+        internal static KeyboardState State;
         static readonly HashSet<Keys> Held = new HashSet<Keys>();
+        static readonly Keys[] PadKeys = { Keys.Left, Keys.Right, Keys.Up, Keys.Down, Keys.I, Keys.J, Keys.K, Keys.L, Keys.Q, Keys.E, Keys.Enter, Keys.Back };
 
         public static KeyboardState GetState()
         {
-            return State;
+            return new KeyboardState(System.Array.FindAll(State.mPressed ?? new Keys[0], key => System.Array.IndexOf(PadKeys, key) < 0));
         }
 
         public static void SetState(KeyboardState state)
@@ -113,7 +115,7 @@ namespace Microsoft.Xna.Framework.Input
             GamePadState pad = new GamePadState();
             if (playerIndex != PlayerIndex.One)
                 return pad;
-            KeyboardState keys = Keyboard.GetState();
+            KeyboardState keys = Keyboard.State;
             pad.IsConnected = true;
             pad.ThumbSticks.Left = Stick(keys, Keys.Left, Keys.Right, Keys.Up, Keys.Down);
             pad.ThumbSticks.Right = Stick(keys, Keys.J, Keys.L, Keys.I, Keys.K);
