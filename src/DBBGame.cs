@@ -330,6 +330,7 @@ namespace DoubleBeerBlaster
         {
             XmlTextReader xtr = new XmlTextReader(argsFile);
             xtr.XmlResolver = null;
+            using (xtr)
             while (xtr.Read())
             {
                 if (xtr.NodeType == XmlNodeType.Element)
@@ -364,6 +365,7 @@ namespace DoubleBeerBlaster
             XmlTextReader xtr = new XmlTextReader(levelName);
             xtr.XmlResolver = null;
             EnemyList = new List<GOEnemy>();
+            using (xtr)
             while (xtr.Read())
             {
                 if (xtr.NodeType == XmlNodeType.Element)
@@ -550,8 +552,8 @@ namespace DoubleBeerBlaster
                               (int)(radius * 2)),
                 new Rectangle(0,
                               0,
-                              (int)(radius * 2* m_fill),
-                              (int)(radius * 2)),
+                              (int)(m_beerFill.Width * m_fill),
+                              m_beerFill.Height),
                               (BeerType == EBeerType.Dark)?((DBBGame)Game).GameConfiguration.DarkBeerColor:((DBBGame)Game).GameConfiguration.LightBeerColor, 
                               Utilities.Vec2ToRadians(mDirection),
                               new Vector2(SpriteTexture.Width / 2f),

@@ -200,6 +200,17 @@ namespace DoubleBeerBlaster.Tests
             Assert.Equal(1f, game.PlayingState.LeftDrinkTotal);
             Assert.Equal(1f, game.PlayingState.RightDrinkTotal);
             Assert.Equal(1f, game.LightReceiver.FillAmount);
+            // at a view smaller than the texture, the full mug's beer still fills the mug around its centre
+            game.ViewHeight = 360;
+            game.GraphicsDevice.Clear(Color.Black);
+            game.LightReceiver.Draw(At(1));
+            System.Drawing.Bitmap screen = Field<System.Drawing.Bitmap>(game.GraphicsDevice, "BackBuffer");
+            Vector2 centre = game.LightReceiver.Position * 360;
+            for (int i = 0; i < 8; i++)
+            {
+                Vector2 inside = centre + 12 * Utilities.RadiansToVec2(i * (float)Math.PI / 4);
+                Assert.Equal(System.Drawing.Color.SandyBrown.ToArgb(), screen.GetPixel((int)inside.X, (int)inside.Y).ToArgb());
+            }
 
             UpdateAt(game, 3.1);
             Assert.Equal(0f, game.LightReceiver.FillAmount);
@@ -317,6 +328,9 @@ namespace DoubleBeerBlaster.Tests
             }
 
             Assert.Equal(new[] { "BeerBottlesIntro", "BeerBottlesVerse", "BeerBottlesChorus", "BeerBottlesVerse", "BeerBottlesChorus" }, heard);
+            sound.StopMusic();
+            sound.Update(At(1));
+            Assert.True(Field<Cue>(sound, "CurrentMusicCue").IsStopped);
         }
     }
 }

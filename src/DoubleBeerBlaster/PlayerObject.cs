@@ -221,7 +221,7 @@ namespace DoubleBeerBlaster
             ((DBBGame)Game).spriteBatch.Draw(
                 m_beerFill,
                 new Rectangle((int)finalPos.X, (int)finalPos.Y, (int)(radius * 2 * m_fill), radius * 2),
-                new Rectangle(0, 0, (int)(radius * 2 * m_fill), radius * 2),
+                new Rectangle(0, 0, (int)(m_beerFill.Width * m_fill), m_beerFill.Height),
                 BeerType == EBeerType.Dark ? TheGame.GameConfiguration.DarkBeerColor : TheGame.GameConfiguration.LightBeerColor,
                 Utilities.Vec2ToRadians(mDirection),
                 new Vector2(SpriteTexture.Width / 2f),

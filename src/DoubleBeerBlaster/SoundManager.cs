@@ -126,6 +126,7 @@ namespace DoubleBeerBlaster
         public void StopMusic()
         {
             CurrentMusicCue.Stop(AudioStopOptions.AsAuthored);
+            CurrentSong = null;
         }
 
         public void LoadMusic(string filename)
@@ -133,6 +134,7 @@ namespace DoubleBeerBlaster
             XmlTextReader xtr = new XmlTextReader(filename);
             xtr.XmlResolver = null;
             SongData currentSong = null;
+            using (xtr)
             while (xtr.Read())
             {
                 if (xtr.NodeType == XmlNodeType.Element)

@@ -236,12 +236,12 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         readonly GraphicsDevice mDevice;
         System.Drawing.Graphics mGraphics;
-        // a stretched sprite keeps its edges instead of fading into what lies outside the texture
+        // only the source rectangle is drawn: under Mono a tiling wrap mode draws the whole texture instead
         static readonly ImageAttributes EdgeClamp = new ImageAttributes();
 
         static SpriteBatch()
         {
-            EdgeClamp.SetWrapMode(WrapMode.TileFlipXY);
+            EdgeClamp.SetWrapMode(WrapMode.Clamp);
         }
 
         public SpriteBatch(GraphicsDevice device)

@@ -51,6 +51,7 @@ namespace DoubleBeerBlaster
 			//Holds the last loaded menu
 			Menu lastLoaded = null;
 
+			using (reader)
 			while (reader.Read())
 			{
 				//Only detect start elements
