@@ -516,7 +516,7 @@ namespace DoubleBeerBlaster
         {
             if (m_fill == 1.0f) return;
 
-            m_fill += ((DBBGame)Game).GameConfiguration.FillAmount;
+            m_fill += TheGame.GameConfiguration.FillAmount;
             if (m_fill >= 1.0f)
             {
                 m_fill = 1.0f;
@@ -533,19 +533,19 @@ namespace DoubleBeerBlaster
         {
             // draw the beer fill at the mug's current location
             Vector2 pixelPos;
-            pixelPos.X = Position.X * ((DBBGame)Game).ViewHeight;
-            pixelPos.Y = Position.Y * ((DBBGame)Game).ViewHeight;
+            pixelPos.X = Position.X * TheGame.ViewHeight;
+            pixelPos.Y = Position.Y * TheGame.ViewHeight;
 
            
 
-            int radius = (int)(mRadius * ((DBBGame)Game).ViewHeight);
+            int radius = (int)(mRadius * TheGame.ViewHeight);
 
             // center is upper left corner half the width/height
             Vector2 center = new Vector2(pixelPos.X, pixelPos.Y);
 
-            ((DBBGame)Game).spriteBatch.Begin();
+            TheGame.spriteBatch.Begin();
             // draw semi full amount of beer based on fill amount
-            ((DBBGame)Game).spriteBatch.Draw(m_beerFill,
+            TheGame.spriteBatch.Draw(m_beerFill,
                 new Rectangle((int)center.X,
                               (int)center.Y,
                               (int)(radius * 2 * m_fill),
@@ -554,13 +554,13 @@ namespace DoubleBeerBlaster
                               0,
                               (int)(m_beerFill.Width * m_fill),
                               m_beerFill.Height),
-                              (BeerType == EBeerType.Dark)?((DBBGame)Game).GameConfiguration.DarkBeerColor:((DBBGame)Game).GameConfiguration.LightBeerColor, 
+                              (BeerType == EBeerType.Dark)?TheGame.GameConfiguration.DarkBeerColor:TheGame.GameConfiguration.LightBeerColor, 
                               Utilities.Vec2ToRadians(mDirection),
                               new Vector2(SpriteTexture.Width / 2f),
                               SpriteEffects.None, 
                               0);
 
-            ((DBBGame)Game).spriteBatch.End();
+            TheGame.spriteBatch.End();
             base.Draw(gameTime);
         }
     }

@@ -29,9 +29,9 @@ namespace DoubleBeerBlaster
         protected override void LoadContent()
         {
             base.LoadContent();
-            this.BeerRate = ((DBBGame)this.Game).GameConfiguration.BeerRate;
-            this.BeerSpeed = ((DBBGame)this.Game).GameConfiguration.BeerSpeed;
-            this.BeerSize = ((DBBGame)this.Game).GameConfiguration.BeerSize;
+            this.BeerRate = TheGame.GameConfiguration.BeerRate;
+            this.BeerSpeed = TheGame.GameConfiguration.BeerSpeed;
+            this.BeerSize = TheGame.GameConfiguration.BeerSize;
             m_beerParticle = this.Game.Content.Load<Texture2D>(@"Textures\FluidParticle");
         }
 
@@ -41,7 +41,7 @@ namespace DoubleBeerBlaster
 
         public void Add(Vector2 position, Vector2 direction, EBeerType type, float speed)
         {
-            particlesToAdd.Add(new BeerParticle(this.Game, m_beerParticle, position, direction, speed, BeerSize * ((DBBGame)this.Game).FlowScalar, type));
+            particlesToAdd.Add(new BeerParticle(this.Game, m_beerParticle, position, direction, speed, BeerSize * TheGame.FlowScalar, type));
         }
 
         public override void Update(GameTime gameTime)
@@ -62,7 +62,7 @@ namespace DoubleBeerBlaster
                    dir += new Vector2(dX,dY);
                    dir.Normalize();
 
-                   m_beerParticles.Add(new BeerParticle(this.Game, m_beerParticle, m_player.Position, dir, BeerSpeed, BeerSize * ((DBBGame)this.Game).FlowScalar, m_player.BeerType)); 
+                   m_beerParticles.Add(new BeerParticle(this.Game, m_beerParticle, m_player.Position, dir, BeerSpeed, BeerSize * TheGame.FlowScalar, m_player.BeerType)); 
                  }
                 m_newParticles = m_newParticles - (int)m_newParticles;
             }

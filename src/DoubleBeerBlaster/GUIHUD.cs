@@ -120,15 +120,15 @@ namespace DoubleBeerBlaster
             Rect.X = x;
             Rect.Y = TopTex.Height;
             Rect.Width = EmptyTex.Width;
-            Rect.Height = (int)((1.0f - score) * (float)cupHeight) - TopTex.Height;
+            Rect.Height = (int)((1.0f - score) * cupHeight) - TopTex.Height;
             TheGame.spriteBatch.Draw(EmptyTex, Rect, Color.White);
 
-            Rect.Y = (int)((1.0f - score) * (float)cupHeight);
-            Rect.Height = TheGame.ViewHeight - (int)((1.0f - score) * (float)cupHeight) - BottomTex.Height;
+            Rect.Y = (int)((1.0f - score) * cupHeight);
+            Rect.Height = TheGame.ViewHeight - (int)((1.0f - score) * cupHeight) - BottomTex.Height;
             TheGame.spriteBatch.Draw(FullTex, Rect, Color.White);
 
             // Draw the Foam
-            pos.Y = (int)((1.0f - score) * (float)cupHeight) - (BorderTex.Height / 2);
+            pos.Y = (int)((1.0f - score) * cupHeight) - (BorderTex.Height / 2);
             TheGame.spriteBatch.Draw(BorderTex, pos, Color.White);
         }
     }

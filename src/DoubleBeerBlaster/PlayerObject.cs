@@ -34,7 +34,7 @@ namespace DoubleBeerBlaster
 
             // Create our associated spray system
             Spray = new BeerSpray(Game, this);
-            ((GameComponent)Spray).Initialize();
+            Spray.Initialize();
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace DoubleBeerBlaster
 
             mPosition = newPos;
 
-            ((GameComponent)Spray).Update(gameTime);
+            Spray.Update(gameTime);
         }
 
         public override void Draw(GameTime gameTime)
@@ -210,15 +210,15 @@ namespace DoubleBeerBlaster
             // Since this isn't drawn directly by the game, but instead, the game.mScene is drawn
             // we don't call base.Draw
             Vector2 dimensions;
-            dimensions.X = Position.X * ((DBBGame)Game).ViewHeight;
-            dimensions.Y = Position.Y * ((DBBGame)Game).ViewHeight;
-            int radius = (int)(mRadius * ((DBBGame)Game).ViewHeight);
+            dimensions.X = Position.X * TheGame.ViewHeight;
+            dimensions.Y = Position.Y * TheGame.ViewHeight;
+            int radius = (int)(mRadius * TheGame.ViewHeight);
 
             // Offset the centerpoint to the center of the XNA sprite
             Vector2 finalPos = new Vector2(dimensions.X, dimensions.Y);
 
-            ((DBBGame)Game).spriteBatch.Begin();
-            ((DBBGame)Game).spriteBatch.Draw(
+            TheGame.spriteBatch.Begin();
+            TheGame.spriteBatch.Draw(
                 m_beerFill,
                 new Rectangle((int)finalPos.X, (int)finalPos.Y, (int)(radius * 2 * m_fill), radius * 2),
                 new Rectangle(0, 0, (int)(m_beerFill.Width * m_fill), m_beerFill.Height),
@@ -227,7 +227,7 @@ namespace DoubleBeerBlaster
                 new Vector2(SpriteTexture.Width / 2f),
                 SpriteEffects.None,
                 0);
-            ((DBBGame)Game).spriteBatch.End();
+            TheGame.spriteBatch.End();
 
             base.Draw(gameTime);
         }
