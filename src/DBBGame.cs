@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System.Xml;
-using System.Xml.Serialization;
 using static DoubleBeerBlaster.Utilities;
 
 
@@ -65,7 +64,6 @@ namespace DoubleBeerBlaster
 
         public DBBGame()
         {
-            XmlSerializer metaSerializer = new XmlSerializer(typeof(DBBConfiguration));
             GameConfiguration = GetConfiguration();
             LoadArguments("Content\\Resolution.xml");
             // adjust the view range for non 16:9 aspect ratio screens.
@@ -540,14 +538,11 @@ namespace DoubleBeerBlaster
 
             int radius = (int)(mRadius * TheGame.ViewHeight);
 
-            // center is upper left corner half the width/height
-            Vector2 center = new Vector2(pixelPos.X, pixelPos.Y);
-
             TheGame.spriteBatch.Begin();
             // draw semi full amount of beer based on fill amount
             TheGame.spriteBatch.Draw(m_beerFill,
-                new Rectangle((int)center.X,
-                              (int)center.Y,
+                new Rectangle((int)pixelPos.X,
+                              (int)pixelPos.Y,
                               (int)(radius * 2 * m_fill),
                               (int)(radius * 2)),
                 new Rectangle(0,

@@ -60,14 +60,13 @@ namespace DoubleBeerBlaster
 
 			Vector2 convertedPosition = new Vector2(Position.X * TheGame.ViewHeight, Position.Y * TheGame.ViewHeight);
 			int radiusToDraw = (int)(mRadius * TheGame.ViewHeight);
-			Vector2 drawPosition = new Vector2(convertedPosition.X, convertedPosition.Y);
 
 			TheGame.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
 
 			BubbleEffect.Parameters["BubblePosition"].SetValue(BubbleTexturePos);
 			BubbleEffect.Begin();
 			BubbleEffect.Techniques[0].Passes[0].Begin();
-			TheGame.spriteBatch.Draw(BubbleParticleTex, new Rectangle((int)drawPosition.X, (int)drawPosition.Y, radiusToDraw * 2, radiusToDraw * 2), null, BeerType == EBeerType.Dark ? TheGame.GameConfiguration.DarkBeerColor : TheGame.GameConfiguration.LightBeerColor, 0.0f, new Vector2(BubbleParticleTex.Width / 2f), SpriteEffects.None, 0);
+			TheGame.spriteBatch.Draw(BubbleParticleTex, new Rectangle((int)convertedPosition.X, (int)convertedPosition.Y, radiusToDraw * 2, radiusToDraw * 2), null, BeerType == EBeerType.Dark ? TheGame.GameConfiguration.DarkBeerColor : TheGame.GameConfiguration.LightBeerColor, 0.0f, new Vector2(BubbleParticleTex.Width / 2f), SpriteEffects.None, 0);
 			TheGame.spriteBatch.End();
 			BubbleEffect.Techniques[0].Passes[0].End();
 			BubbleEffect.End();

@@ -65,14 +65,12 @@ namespace DoubleBeerBlaster
 
             int ViewRadius = (int)(mRadius * TheGame.ViewHeight);
 
-            Vector2 drawOffset = new Vector2((drawPos.X), (drawPos.Y));
-
             if (SpriteTexture != null)
             {
                 TheGame.spriteBatch.Begin();
 
                 TheGame.spriteBatch.Draw(SpriteTexture,
-                    new Rectangle((int)drawOffset.X, (int)drawOffset.Y, ViewRadius * 2, ViewRadius * 2), null,
+                    new Rectangle((int)drawPos.X, (int)drawPos.Y, ViewRadius * 2, ViewRadius * 2), null,
                     BeerType == EBeerType.Dark ? TheGame.GameConfiguration.DarkBeerColor : TheGame.GameConfiguration.LightBeerColor,
                     Utilities.Vec2ToRadians(mDirection), new Vector2(SpriteTexture.Width / 2.0f),
                     SpriteEffects.None, 0);

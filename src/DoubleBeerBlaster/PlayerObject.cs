@@ -122,13 +122,10 @@ namespace DoubleBeerBlaster
             dimensions.Y = Position.Y * TheGame.ViewHeight;
             int radius = (int)(mRadius * TheGame.ViewHeight);
 
-            // Offset the centerpoint to the center of the XNA sprite
-            Vector2 finalPos = new Vector2(dimensions.X, dimensions.Y);
-
             TheGame.spriteBatch.Begin();
             TheGame.spriteBatch.Draw(
                 TapTexture,
-                new Rectangle((int)finalPos.X, (int)finalPos.Y, radius * 2, radius * 2),
+                new Rectangle((int)dimensions.X, (int)dimensions.Y, radius * 2, radius * 2),
                 null,
                 Color.White,
                 Utilities.Vec2ToRadians(mDirection),
@@ -214,13 +211,10 @@ namespace DoubleBeerBlaster
             dimensions.Y = Position.Y * TheGame.ViewHeight;
             int radius = (int)(mRadius * TheGame.ViewHeight);
 
-            // Offset the centerpoint to the center of the XNA sprite
-            Vector2 finalPos = new Vector2(dimensions.X, dimensions.Y);
-
             TheGame.spriteBatch.Begin();
             TheGame.spriteBatch.Draw(
                 m_beerFill,
-                new Rectangle((int)finalPos.X, (int)finalPos.Y, (int)(radius * 2 * m_fill), radius * 2),
+                new Rectangle((int)dimensions.X, (int)dimensions.Y, (int)(radius * 2 * m_fill), radius * 2),
                 new Rectangle(0, 0, (int)(m_beerFill.Width * m_fill), m_beerFill.Height),
                 BeerType == EBeerType.Dark ? TheGame.GameConfiguration.DarkBeerColor : TheGame.GameConfiguration.LightBeerColor,
                 Utilities.Vec2ToRadians(mDirection),

@@ -53,9 +53,7 @@ namespace DoubleBeerBlaster
         /// <returns></returns>
         public static Vector2 RemapToGameArea(DBBGame game, Vector2 normalized)
         {
-            Vector2 result = new Vector2();
-
-            result = normalized / 2.0f + Vector2.One * 0.5f;
+            Vector2 result = normalized / 2.0f + Vector2.One * 0.5f;
 
             result.X = result.X * (game.MaxX - game.MinX) + game.MinX;
             result.Y = result.Y * (game.MaxY - game.MinY) + game.MinY;
