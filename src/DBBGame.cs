@@ -285,8 +285,8 @@ namespace DoubleBeerBlaster
 
             // Compute Gaussian weights for the center pixel
             sampleWeights[0] = ComputeGaussian(0);
-            SampleOffsetHoriz[0] = new Vector2(0f);
-            SampleOffsetVert[0] = new Vector2(0f);
+            SampleOffsetHoriz[0] = Vector2.Zero;
+            SampleOffsetVert[0] = Vector2.Zero;
 
             // Start the Weight Amount
             float totalWeights = sampleWeights[0];

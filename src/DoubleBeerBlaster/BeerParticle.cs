@@ -19,7 +19,7 @@ namespace DoubleBeerBlaster
         public BeerParticle(Game game, Texture2D texture, Vector2 position, Vector2 direction, float speed, float scale, EBeerType beerType)
             : base(game)
         {
-            FluidColor = new Color(255, 0, 0);
+            FluidColor = Color.Red;
             direction.Normalize();
             m_beerParticle = texture;
             BeerType = beerType;

@@ -48,7 +48,7 @@ namespace DoubleBeerBlaster
         {
             base.Update(gameTime);
 
-            if (GamePad.GetState(0).ThumbSticks.Right != Vector2.Zero)
+            if (GamePad.GetState(PlayerIndex.One).ThumbSticks.Right != Vector2.Zero)
             {
                 SoundManager.Get().PlaySound("Spray2");
     

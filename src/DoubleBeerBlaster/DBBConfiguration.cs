@@ -32,7 +32,7 @@ namespace DoubleBeerBlaster
         {
             set
             {
-                LightBeerColor = new Color((byte)244, (byte)164, (byte)96, (byte)255);
+                LightBeerColor = Color.SandyBrown;
             }
             get
             {
@@ -43,7 +43,7 @@ namespace DoubleBeerBlaster
         {
             set
             {
-                DarkBeerColor = new Color((byte)165, (byte)42, (byte)42, (byte)255);
+                DarkBeerColor = Color.Brown;
             }
             get
             {

@@ -27,7 +27,7 @@ namespace DoubleBeerBlaster
         {
             // Calculate how much time is remaining and update interior GUI Frame's text.
             TimeSpan remainingTime = mEndTime - gameTime.TotalGameTime;
-            if (remainingTime < TimeSpan.FromSeconds(0.0))
+            if (remainingTime < TimeSpan.Zero)
             {
                 game.CurrentGameState = game.PlayingState;
                 game.PlayingState.RestartGame(game, gameTime);

@@ -23,7 +23,7 @@ namespace DoubleBeerBlaster
         public NonPlayerObject(Game game, EBeerType beerType, Vector2 startPos, float rotationSpeed)
             : base(game, beerType, startPos)
         {
-            mDirection = Vector2.Normalize(new Vector2(1.0f, 1.0f));
+            mDirection = Vector2.Normalize(Vector2.One);
             mRotationSpeed = rotationSpeed;
         }
 

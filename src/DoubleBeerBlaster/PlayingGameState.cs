@@ -43,7 +43,7 @@ namespace DoubleBeerBlaster
             if (mDrinkLeft)
             {
                 TimeSpan remainingTime = mDrinkLeftEndTime - gameTime.TotalGameTime;
-                if (remainingTime > TimeSpan.FromSeconds(0.0))
+                if (remainingTime > TimeSpan.Zero)
                 {
                     mMenuManager.GetFrame("DrinkLeft").DisplayText = string.Format("Drink Left! {0}...", (int)remainingTime.TotalSeconds + 1);
                 }
@@ -57,7 +57,7 @@ namespace DoubleBeerBlaster
             {
                 TimeSpan remainingTime = mDrinkRightEndTime - gameTime.TotalGameTime;
 
-                if (remainingTime > TimeSpan.FromSeconds(0.0))
+                if (remainingTime > TimeSpan.Zero)
                 {
                     mMenuManager.GetFrame("DrinkRight").DisplayText = string.Format("Drink Right! {0}...", (int)remainingTime.TotalSeconds + 1);
                 }
@@ -69,7 +69,7 @@ namespace DoubleBeerBlaster
             }
 
             TimeSpan gameRemainingTime = mRoundEndTime - gameTime.TotalGameTime;
-            if (gameRemainingTime > TimeSpan.FromSeconds(0.0))
+            if (gameRemainingTime > TimeSpan.Zero)
             {
                 mMenuManager.GetFrame("RoundTime").DisplayText = string.Format("{0}", (int)gameRemainingTime.TotalSeconds + 1);
             }

@@ -113,6 +113,8 @@ namespace Microsoft.Xna.Framework
         public static Color Gray { get { return new Color(128, 128, 128); } }
         public static Color Red { get { return new Color(255, 0, 0); } }
         public static Color Yellow { get { return new Color(255, 255, 0); } }
+        public static Color SandyBrown { get { return new Color(244, 164, 96); } }
+        public static Color Brown { get { return new Color(165, 42, 42); } }
     }
 
     // A curve read from XNA's Curve XML: PreLoop, PostLoop and Keys as groups of
