@@ -55,8 +55,8 @@ namespace DoubleBeerBlaster
         private ResolveTexture2D BackBuffer;
         private RenderTarget2D Target1;
         private RenderTarget2D Target2;
-        Texture2D LookupTex1;
-        Texture2D LookupTex2;
+        Texture2D BlobLookupTex;
+        Texture2D BeerLookupTex;
         Texture2D ReflectionMap;
         private Vector2[] SampleOffsetHoriz;
         private Vector2[] SampleOffsetVert;
@@ -108,11 +108,11 @@ namespace DoubleBeerBlaster
             BackBuffer = new ResolveTexture2D(GraphicsDevice, pp.BackBufferWidth,
                                                pp.BackBufferHeight, 1, format);
             // Load the Lookup textures
-            LookupTex1 = Content.Load<Texture2D>("Textures\\BlobLookup");
-            LookupTex2 = Content.Load<Texture2D>("Textures\\BeerLookup");
+            BlobLookupTex = Content.Load<Texture2D>("Textures\\BlobLookup");
+            BeerLookupTex = Content.Load<Texture2D>("Textures\\BeerLookup");
             ReflectionMap = Content.Load<Texture2D>("Textures\\ReflectionMap");
-            MetaBlobber.Parameters["LookupTex"].SetValue(LookupTex1);
-            MetaBlobSpec.Parameters["LookupTex"].SetValue(LookupTex2);
+            MetaBlobber.Parameters["LookupTex"].SetValue(BlobLookupTex);
+            MetaBlobSpec.Parameters["LookupTex"].SetValue(BeerLookupTex);
             MetaBlobSpec.Parameters["ReflectionTex"].SetValue(ReflectionMap);
             // create a rect the size of the screen so we get the full alphablend
             FullScreenRect = new Rectangle(0, 0, pp.BackBufferWidth, pp.BackBufferHeight);
@@ -391,15 +391,15 @@ namespace DoubleBeerBlaster
                                 motionY = xtr.Value;
                             }
                         }
-                        GOReceiver newReciever = new GOReceiver(this, kind, pos, rotationSpeed, motionX, motionY, new GOReceiver.MugFullEvent(PlayingState.OnMugFull));
-                        Components.Add(newReciever);
-                        if (newReciever.BeerType == EBeerType.Dark)
+                        GOReceiver newReceiver = new GOReceiver(this, kind, pos, rotationSpeed, motionX, motionY, new GOReceiver.MugFullEvent(PlayingState.OnMugFull));
+                        Components.Add(newReceiver);
+                        if (newReceiver.BeerType == EBeerType.Dark)
                         {
-                            DarkReceiver = newReciever;
+                            DarkReceiver = newReceiver;
                         }
                         else
                         {
-                            LightReceiver = newReciever;
+                            LightReceiver = newReceiver;
                         }
                     }
                     else if (xtr.Name == "Enemy")

@@ -51,7 +51,7 @@ namespace DoubleBeerBlaster
                 bool Up = false;
                 bool Down = false;
 
-                Utilities.CheckDirections(0, out Right, out Left, out Up, out Down, ref CurrentPadState);
+                Utilities.CheckDirections(0, out Left, out Right, out Up, out Down, ref CurrentPadState);
 
                 if (Down && CursorPos < Items.Count - 1)
                 {
@@ -85,18 +85,18 @@ namespace DoubleBeerBlaster
         {
             Sprites.Begin();
 
-            Color mColor = Color.White;
+            Color menuColor = Color.White;
             Color textColor = Color.Gray;
             Color cursorColor = Color.White;
 
             if (SubMenu != null)
             {
-                mColor = Color.Gray;
+                menuColor = Color.Gray;
                 textColor = new Color(50, 50, 50);
                 cursorColor = textColor;
             }
 
-            DrawMenuBackground(MenuRect, mColor);
+            DrawMenuBackground(MenuRect, menuColor);
 
             DestPos.X = (int)(MenuRect.X + LineOffset.X);
             DestPos.Y = (int)(MenuRect.Y + LineOffset.Y);

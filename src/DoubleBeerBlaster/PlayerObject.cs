@@ -117,15 +117,15 @@ namespace DoubleBeerBlaster
             float oldrad = mRadius;
             mRadius *= SpriteScaleModifier;
 
-            Vector2 dimensions;
-            dimensions.X = Position.X * TheGame.ViewHeight;
-            dimensions.Y = Position.Y * TheGame.ViewHeight;
+            Vector2 drawPos;
+            drawPos.X = Position.X * TheGame.ViewHeight;
+            drawPos.Y = Position.Y * TheGame.ViewHeight;
             int radius = (int)(mRadius * TheGame.ViewHeight);
 
             TheGame.spriteBatch.Begin();
             TheGame.spriteBatch.Draw(
                 TapTexture,
-                new Rectangle((int)dimensions.X, (int)dimensions.Y, radius * 2, radius * 2),
+                new Rectangle((int)drawPos.X, (int)drawPos.Y, radius * 2, radius * 2),
                 null,
                 Color.White,
                 Utilities.Vec2ToRadians(mDirection),
@@ -206,15 +206,15 @@ namespace DoubleBeerBlaster
         {
             // Since this isn't drawn directly by the game, but instead, the game.mScene is drawn
             // we don't call base.Draw
-            Vector2 dimensions;
-            dimensions.X = Position.X * TheGame.ViewHeight;
-            dimensions.Y = Position.Y * TheGame.ViewHeight;
+            Vector2 drawPos;
+            drawPos.X = Position.X * TheGame.ViewHeight;
+            drawPos.Y = Position.Y * TheGame.ViewHeight;
             int radius = (int)(mRadius * TheGame.ViewHeight);
 
             TheGame.spriteBatch.Begin();
             TheGame.spriteBatch.Draw(
                 m_beerFill,
-                new Rectangle((int)dimensions.X, (int)dimensions.Y, (int)(radius * 2 * m_fill), radius * 2),
+                new Rectangle((int)drawPos.X, (int)drawPos.Y, (int)(radius * 2 * m_fill), radius * 2),
                 new Rectangle(0, 0, (int)(m_beerFill.Width * m_fill), m_beerFill.Height),
                 BeerType == EBeerType.Dark ? TheGame.GameConfiguration.DarkBeerColor : TheGame.GameConfiguration.LightBeerColor,
                 Utilities.Vec2ToRadians(mDirection),
